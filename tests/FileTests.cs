@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using BraroTec.Peldarel.CommonImaging;
 using Xunit;
 
@@ -53,6 +55,20 @@ public class FileTests
     private static void StoreRuntimePaths()
     {
         AppDomain.CurrentDomain.SetData("result", new[] { ArtGlobalConfiguration.EntryAssemblyLocation, ArtGlobalConfiguration.RuntimeDirectory });
+    }
+
+    [Fact]
+    public void GetFileVersionReadsTheProductVersionResource()
+    {
+        string library = typeof(ArtRawFile).Assembly.Location;
+        string version = typeof(ArtRawFile).Assembly.GetCustomAttributes(typeof(AssemblyInformationalVersionAttribute), false)
+            .Cast<AssemblyInformationalVersionAttribute>().Single().InformationalVersion;
+        string text = Path.GetTempFileName();
+        File.WriteAllText(text, "MZ is not enough to make a PE file");
+
+        Assert.Equal(version.Length > 10 ? version.Substring(0, 10) : version, Win32Imports.GetFileVersion(library));
+        Assert.Equal("", Win32Imports.GetFileVersion(text));
+        File.Delete(text);
     }
 
     internal static string WriteRaw(uint id1, uint id2, int width, int height, int format, byte pixel)
