@@ -17,9 +17,8 @@ namespace BraroTec.Peldarel.CommonImaging
             get
             {
                 string root = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-                // For an entry folder of C:\App\bin this returns C:\App. With no backslash in the
-                // path, LastIndexOf gives -1 and Substring throws ArgumentOutOfRangeException.
-                int lastindex = root.LastIndexOf("\\");
+                // For an entry folder of C:\App\bin this returns C:\App, and /opt/App for /opt/App/bin.
+                int lastindex = root.LastIndexOfAny(new char[] { '\\', '/' });
                 return root.Substring(0, lastindex);
             }
 

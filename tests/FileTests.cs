@@ -50,11 +50,12 @@ public class FileTests
 
         Assert.Equal(program, paths[0]);
         Assert.Equal(Path.GetDirectoryName(program), paths[1]);
+        Assert.Equal(Path.GetDirectoryName(Path.GetDirectoryName(program)), paths[2]);
     }
 
     private static void StoreRuntimePaths()
     {
-        AppDomain.CurrentDomain.SetData("result", new[] { ArtGlobalConfiguration.EntryAssemblyLocation, ArtGlobalConfiguration.RuntimeDirectory });
+        AppDomain.CurrentDomain.SetData("result", new[] { ArtGlobalConfiguration.EntryAssemblyLocation, ArtGlobalConfiguration.RuntimeDirectory, ArtGlobalConfiguration.RuntimeRootDirectory });
     }
 
     [Fact]
