@@ -265,6 +265,7 @@ namespace BraroTec.Peldarel.CommonImaging
     {
       StopSaveToFile();
       _writer = new StreamWriter(filename, append: true);
+      SaveToFile = true;
     }
 
     public static void StopSaveToFile()

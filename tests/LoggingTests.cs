@@ -125,6 +125,44 @@ public class LoggingTests : IDisposable
         Assert.EndsWith(" Error\t\tAcquisition\tsecond", lines[1]);
     }
 
+    [Fact]
+    public void InitSaveToFileKeepsSavingToTheNewFile()
+    {
+        string file = Path.GetTempFileName();
+        Logging.InitSaveToFile(file);
+        Logging.Trace("Stage", "first");
+        Logging.Trace("Stage", "second");
+        Logging.StopSaveToFile();
+
+        string[] lines = File.ReadAllLines(file);
+        File.Delete(file);
+        Assert.Equal(2, lines.Length);
+        Assert.EndsWith("\tsecond", lines[1]);
+    }
+
+    [Fact]
+    public void SaveToFileWithNoNameSavesEveryMessageUnderLogs()
+    {
+        var lines = (string[])EntryDomain.Run(SaveWithNoName);
+
+        Assert.Equal(2, lines.Length);
+        Assert.EndsWith("\tfirst", lines[0]);
+        Assert.EndsWith("\tsecond", lines[1]);
+    }
+
+    private static void SaveWithNoName()
+    {
+        Directory.CreateDirectory(Path.Combine(ArtGlobalConfiguration.RuntimeRootDirectory, "Logs"));
+        Logging.SaveToFile = true;
+        Logging.Trace("Stage", "first");
+        Logging.Trace("Stage", "second");
+        Logging.StopSaveToFile();
+
+        string file = Path.Combine(ArtGlobalConfiguration.RuntimeRootDirectory, "Logs", Path.GetFileName(Logging.LogFileName.Replace('\\', '/')));
+        AppDomain.CurrentDomain.SetData("result", File.ReadAllLines(file));
+        File.Delete(file);
+    }
+
     private class RecordingLogger : ILogger
     {
         public readonly List<string> Messages = new List<string>();
