@@ -381,7 +381,11 @@ namespace BraroTec.Peldarel.CommonImaging {
         }
 
         public void FindSnrRatio() {
-            FindSnrRatio(null);
+            HistogramDescriptor levels = new HistogramDescriptor(1, LevelCount);
+            for (int i = 0; i < LevelCount; i++) {
+                levels.histogram[i, 0] = (int)histogramLevelCount[i];
+            }
+            FindSnrRatio(levels);
         }
 
         public void FindSnrRatio(HistogramDescriptor histogram) {

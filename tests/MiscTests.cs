@@ -41,6 +41,15 @@ public class MiscTests
     }
 
     [Fact]
+    public void FindSnrRatioUsesTheOwnLevelCounts()
+    {
+        var descriptor = new ExtendedHistogramDescriptor(8, 4);
+        FillLevels(descriptor);
+        descriptor.FindSnrRatio();
+        AssertSnrStatistics(descriptor);
+    }
+
+    [Fact]
     public void ResetClearsCountsAndFitAndMaxSigma2FindsTheLargest()
     {
         var descriptor = new ExtendedHistogramDescriptor(8, 4);
