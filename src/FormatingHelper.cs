@@ -108,6 +108,18 @@ namespace BraroTec.Peldarel.CommonImaging
         return Convert.ToDouble(txtValue) * 1e-3;
       }
 
+      if (txtValue.EndsWith("cm"))
+      {
+        txtValue = txtValue.Replace("cm", "").Trim();
+        return Convert.ToDouble(txtValue) * 1e-2;
+      }
+
+      if (txtValue.EndsWith("m"))
+      {
+        txtValue = txtValue.Replace("m", "").Trim();
+        return Convert.ToDouble(txtValue);
+      }
+
       try
       {
         return Convert.ToDouble(txtValue);

@@ -4,6 +4,8 @@ using Xunit;
 public class FormatingTests
 {
     [Theory]
+    [InlineData(2.5, "2.50 m")]
+    [InlineData(0.5, "50.0 cm")]
     [InlineData(5e-3, "5.00 mm")]
     [InlineData(5e-2, "50.0 mm")]
     [InlineData(2.5e-6, "2.50 um")]
