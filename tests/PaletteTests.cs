@@ -29,10 +29,10 @@ public class PaletteTests
         using (Bitmap palette = ColorPalette.GenerateDefaultPalette(101, 51))
         {
             Assert.Equal(new Size(101, 51), palette.Size);
-            Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), palette.GetPixel(50, 25).ToArgb());
-            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), palette.GetPixel(100, 25).ToArgb());
-            Assert.Equal(ColorPalette.ChromaToColor(0, 1).ToArgb(), palette.GetPixel(50, 0).ToArgb());
-            Assert.Equal(ColorPalette.ChromaToColor(-1, -1).ToArgb(), palette.GetPixel(0, 50).ToArgb());
+            AssertPixel(palette, 50, 25, Color.FromArgb(255, 255, 255));
+            AssertPixel(palette, 100, 25, Color.FromArgb(255, 0, 0));
+            AssertPixel(palette, 50, 0, ColorPalette.ChromaToColor(0, 1));
+            AssertPixel(palette, 0, 50, ColorPalette.ChromaToColor(-1, -1));
         }
     }
 
@@ -42,11 +42,16 @@ public class PaletteTests
         using (Bitmap palette = ColorPalette.GenerateOldDefaultPalette(4, 4))
         {
             Assert.Equal(new Size(4, 4), palette.Size);
-            Assert.Equal(Color.FromArgb(255, 255, 255).ToArgb(), palette.GetPixel(2, 2).ToArgb());
-            Assert.Equal(Color.FromArgb(255, 127, 127).ToArgb(), palette.GetPixel(3, 2).ToArgb());
-            Assert.Equal(Color.FromArgb(181, 255, 107).ToArgb(), palette.GetPixel(2, 3).ToArgb());
-            Assert.Equal(Color.FromArgb(0, 255, 255).ToArgb(), palette.GetPixel(0, 2).ToArgb());
-            Assert.Equal(Color.FromArgb(127, 0, 255).ToArgb(), palette.GetPixel(2, 0).ToArgb());
+            AssertPixel(palette, 2, 2, Color.FromArgb(255, 255, 255));
+            AssertPixel(palette, 3, 2, Color.FromArgb(255, 127, 127));
+            AssertPixel(palette, 2, 3, Color.FromArgb(181, 255, 107));
+            AssertPixel(palette, 0, 2, Color.FromArgb(0, 255, 255));
+            AssertPixel(palette, 2, 0, Color.FromArgb(127, 0, 255));
         }
+    }
+
+    private static void AssertPixel(Bitmap palette, int x, int y, Color expected)
+    {
+        Assert.Equal(expected.ToArgb(), palette.GetPixel(x, y).ToArgb());
     }
 }
