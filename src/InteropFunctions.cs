@@ -12,13 +12,15 @@ namespace BraroTec.Peldarel.CommonImaging
     public static extern int GetFileVersionInfoSize(string sFileName, out int handle);
 
     [DllImport("version.dll")]
-    public static extern bool VerQueryValue(byte[] pBlock, string pSubBlock, out string pValue, out uint len);
+    public static extern bool VerQueryValue(byte[] pBlock, string pSubBlock, out IntPtr pValue, out uint len);
 
     [DllImport("version.dll")]
     public static extern unsafe bool VerQueryValue(byte[] pBlock, string pSubBlock, out short* pValue, out uint len);
 
     public static unsafe string GetFileVersion(string filename)
     {
+      GCHandle pinnedBuffer = new GCHandle();
+
       try
       {
         int handle = 0;
@@ -30,6 +32,7 @@ namespace BraroTec.Peldarel.CommonImaging
         }
 
         byte[] buffer = new byte[versionInfoSize];
+        pinnedBuffer = GCHandle.Alloc(buffer, GCHandleType.Pinned); // VerQueryValue returns pointers into it
 
         if (!GetFileVersionInfo(filename, handle, versionInfoSize, buffer))
         {
@@ -54,17 +57,19 @@ namespace BraroTec.Peldarel.CommonImaging
         // Retrieve the product version for the language and code page read above.
         string codePageStr = @"\StringFileInfo\" + subblock->ToString("X4") + (subblock + 1)->ToString("X4") + @"\ProductVersion";
 
-        string actualVersion;   // Value is a string
+        IntPtr versionText;   // Value is a string in buffer
 
         if (!VerQueryValue(
                 buffer, // The version-information resource re- turned by GetFileVersionInfo.
                 codePageStr, // FileDescription, ProductVersion, LegalCopyright etc. // E.g., "\StringFileInfo\040904e4\FileDescription" - American English and Windows MultiLingual character set.
-                out actualVersion, // Value is a string
+                out versionText, // Value is a string
                 out pDataLength)) // Size of the returned data
         {
           Console.WriteLine("Failed to query version information.");
           return "";
         }
+
+        string actualVersion = Marshal.PtrToStringAnsi(versionText);
 
         if (actualVersion.Length > 10)
         {
@@ -78,6 +83,13 @@ namespace BraroTec.Peldarel.CommonImaging
       catch (Exception e)
       {
         Console.WriteLine("Caught unexpected exception " + e.Message);
+      }
+      finally
+      {
+        if (pinnedBuffer.IsAllocated)
+        {
+          pinnedBuffer.Free();
+        }
       }
 
       return "";

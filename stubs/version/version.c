@@ -4,7 +4,8 @@
  * It holds only the calls that Win32Imports makes. GetFileVersionInfoSize and GetFileVersionInfo
  * read a PE file and find its RT_VERSION resource through the resource directory; VerQueryValue
  * walks the VS_VERSIONINFO blocks of that resource along a path such as
- * \StringFileInfo\040904b0\ProductVersion.
+ * \StringFileInfo\040904b0\ProductVersion. As with Windows' ANSI calls, the block that the caller
+ * gets room for holds the resource and, behind it, the narrow copies of the texts asked for.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -114,7 +115,7 @@ int GetFileVersionInfoSize(const char *filename, int *handle)
     if (data != NULL && !find_version_resource(data, size, &offset, &length))
         length = 0;
     free(data);
-    return (int)length;
+    return (int)length * 3;
 }
 
 int GetFileVersionInfo(const char *filename, int handle, int size, unsigned char *buffer)
@@ -147,12 +148,10 @@ static int key_matches(const unsigned char *key, const unsigned char *end, const
     return key + 2 <= end && read16(key) == 0;
 }
 
-/* Copies a NUL-ended UTF-16 text that ends at the latest at end into a malloc'ed UTF-8 string. */
-static char *utf16_to_utf8(const unsigned char *text, const unsigned char *end)
+/* Copies a NUL-ended UTF-16 text that ends at the latest at end as UTF-8 to out, which has room for 3 bytes a word and the NUL. */
+static void utf16_to_utf8(const unsigned char *text, const unsigned char *end, char *out)
 {
-    char *result = malloc((end - text) / 2 * 3 + 1);
-    char *out = result;
-    for (; result != NULL && text + 2 <= end && read16(text) != 0; text += 2)
+    for (; text + 2 <= end && read16(text) != 0; text += 2)
     {
         uint32_t c = read16(text);
         if (c >= 0xd800 && c < 0xdc00 && text + 4 <= end && read16(text + 2) >= 0xdc00 && read16(text + 2) < 0xe000)
@@ -175,18 +174,17 @@ static char *utf16_to_utf8(const unsigned char *text, const unsigned char *end)
         if (c >= 0x80)
             *out++ = (char)(0x80 | (c & 0x3f));
     }
-    if (result != NULL)
-        *out = 0;
-    return result;
+    *out = 0;
 }
 
 /*
  * Each block is wLength, wValueLength, wType, a NUL-ended UTF-16 key, padding, the value (in
  * words for text, wType 1, else in bytes), padding and the child blocks. A value under
- * \StringFileInfo is text and goes back as a malloc'ed UTF-8 copy, which Mono frees; any other
- * value goes back as a pointer into pBlock.
+ * \StringFileInfo is text and goes back as a pointer to its UTF-8 copy behind the resource, at
+ * one and a half times the text's own offset, so that the copies of different texts don't overlap;
+ * any other value goes back as a pointer into the resource itself.
  */
-int VerQueryValue(const unsigned char *pBlock, const char *pSubBlock, void **pValue, unsigned int *len)
+int VerQueryValue(unsigned char *pBlock, const char *pSubBlock, void **pValue, unsigned int *len)
 {
     const unsigned char *block = pBlock;
     const char *path = pSubBlock + strspn(pSubBlock, "\\");
@@ -208,9 +206,14 @@ int VerQueryValue(const unsigned char *pBlock, const char *pSubBlock, void **pVa
         if (*path == 0)
         {
             const unsigned char *textEnd = value + 2 * valueLength < end ? value + 2 * valueLength : end;
-            *pValue = textPath ? (void *)utf16_to_utf8(value, textEnd) : (void *)value;
+            *pValue = (void *)value;
+            if (textPath)
+            {
+                *pValue = pBlock + read16(pBlock) + (value - pBlock) / 2 * 3;
+                utf16_to_utf8(value, textEnd, *pValue);
+            }
             *len = valueLength;
-            return *pValue != NULL;
+            return 1;
         }
 
         size_t count = strcspn(path, "\\");
