@@ -35,7 +35,9 @@ namespace BraroTec.Peldarel.CommonImaging
       this.height = var.height;
       this.minValue = var.minValue;
       this.maxValue = var.maxValue;
-      this.depth = 1;
+      this.depth = var.depth;
+      this.scaleToByte = var.scaleToByte;
+      this.variableByteSize = var.variableByteSize;
     }
   }
 }

@@ -91,7 +91,7 @@ public class MiscTests
         Assert.Equal("Esprit", ModuleNames.Esprit.Name);
         Assert.Equal("640x480x8", new ImageResolution(640, 480, 8).ToString());
 
-        var original = new ProcessDescriptor(VariableType.Float, 4, 320, 240, -1, 1) { depth = 3 };
+        var original = new ProcessDescriptor(VariableType.Float, 4, 320, 240, -1, 1) { depth = 3, scaleToByte = 0.5f, variableByteSize = 4 };
         var copy = new ProcessDescriptor(original);
         original.width = 1;
         Assert.Equal(VariableType.Float, copy.type);
@@ -100,6 +100,8 @@ public class MiscTests
         Assert.Equal(240, copy.height);
         Assert.Equal(-1, copy.minValue);
         Assert.Equal(1, copy.maxValue);
-        Assert.Equal(1, copy.depth);
+        Assert.Equal(3, copy.depth);
+        Assert.Equal(0.5f, copy.scaleToByte);
+        Assert.Equal(4, copy.variableByteSize);
     }
 }
