@@ -146,7 +146,7 @@ namespace BraroTec.Peldarel.CommonImaging {
 
         public static RectangleDouble FromEditString(string info) {
             try {
-                string[] buf = info.Split(new char[] { ',', ';', '-' });
+                string[] buf = info.Split(new char[] { ',', ';' });
                 double x = Convert.ToDouble(buf[0]);
                 double y = Convert.ToDouble(buf[1]);
                 double w = Convert.ToDouble(buf[2]);

@@ -74,6 +74,7 @@ public class GeometryTests
         string text = new RectangleDouble(1.5, 2, 3, 4.25).ToEditString("F2");
         Assert.Equal("1.50,2.00,3.00, 4.25", text);
         Assert.Equal("[1.5, 2]-[3, 4.25]", RectangleDouble.FromEditString(text).ToString());
+        Assert.Equal("[-1.5, 2]-[3, -4]", RectangleDouble.FromEditString(new RectangleDouble(-1.5, 2, 3, -4).ToEditString("F2")).ToString());
         Assert.Equal("[0, 0]-[0, 0]", RectangleDouble.FromEditString("1;2").ToString());
     }
 
