@@ -284,7 +284,8 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = System.IO.Path.GetDirectoryName(filename) + "\\" + System.IO.Path.GetFileNameWithoutExtension(filename);
+      string directory = System.IO.Path.GetDirectoryName(filename);
+      string neWfilename = (directory == "" ? "" : directory + "\\") + System.IO.Path.GetFileNameWithoutExtension(filename);
 
       neWfilename = neWfilename + toAdd + System.IO.Path.GetExtension(filename);
 
@@ -298,7 +299,8 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = System.IO.Path.GetDirectoryName(filename) + "\\" + toAdd;
+      string directory = System.IO.Path.GetDirectoryName(filename);
+      string neWfilename = (directory == "" ? "" : directory + "\\") + toAdd;
 
       neWfilename = neWfilename + System.IO.Path.GetFileNameWithoutExtension(filename);
 
@@ -314,7 +316,8 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = System.IO.Path.GetDirectoryName(filename) + "\\" + toAddPre;
+      string directory = System.IO.Path.GetDirectoryName(filename);
+      string neWfilename = (directory == "" ? "" : directory + "\\") + toAddPre;
       neWfilename += System.IO.Path.GetFileNameWithoutExtension(filename) + toAddPost;
       neWfilename += System.IO.Path.GetExtension(filename);
 
@@ -333,7 +336,7 @@ namespace BraroTec.Peldarel.CommonImaging
       string directory = System.IO.Path.GetDirectoryName(filename);
       string shortName = System.IO.Path.GetFileNameWithoutExtension(filename);
 
-      string newFilename = directory + "\\" + shortName;
+      string newFilename = (directory == "" ? "" : directory + "\\") + shortName;
 
       return newFilename;
     }
