@@ -264,15 +264,17 @@ namespace BraroTec.Peldarel.CommonImaging
 
     public static string GetCurrentDateTimeString()
     {
-      var currentTime = string.Format("{0}-{1:D2}-{2:D2}-{3:D2}:{4:D2}:{5:D2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+      var now = DateTime.Now;
+      var currentTime = string.Format("{0}-{1:D2}-{2:D2}-{3:D2}:{4:D2}:{5:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
 
       return currentTime;
     }
 
     public static string GetCurrentDateTimeFileString()
     {
+      var now = DateTime.Now;
       var currentTime = string.Format("{0}-{1:D2}-{2:D2}-{3:D2}-{4:D2}-{5:D2}",
-              DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+              now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
 
       return currentTime;
     }

@@ -257,7 +257,8 @@ namespace BraroTec.Peldarel.CommonImaging
 
     public static void InitSaveToFile()
     {
-      _LogFileName = string.Format("{0}{1}-{2:D2}-{3:D2}-{4:D2}-{5:D2}-{6:D2}.txt", ArtGlobalConfiguration.RuntimeRootDirectory + "\\Logs\\Debug_", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+      var now = DateTime.Now;
+      _LogFileName = string.Format("{0}{1}-{2:D2}-{3:D2}-{4:D2}-{5:D2}-{6:D2}.txt", ArtGlobalConfiguration.RuntimeRootDirectory + "\\Logs\\Debug_", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
       InitSaveToFile(_LogFileName);
     }
 
