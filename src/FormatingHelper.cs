@@ -286,8 +286,7 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string directory = System.IO.Path.GetDirectoryName(filename);
-      string neWfilename = (directory == "" ? "" : directory + "\\") + System.IO.Path.GetFileNameWithoutExtension(filename);
+      string neWfilename = DirectoryPrefix(filename) + System.IO.Path.GetFileNameWithoutExtension(filename);
 
       neWfilename = neWfilename + toAdd + System.IO.Path.GetExtension(filename);
 
@@ -301,8 +300,7 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string directory = System.IO.Path.GetDirectoryName(filename);
-      string neWfilename = (directory == "" ? "" : directory + "\\") + toAdd;
+      string neWfilename = DirectoryPrefix(filename) + toAdd;
 
       neWfilename = neWfilename + System.IO.Path.GetFileNameWithoutExtension(filename);
 
@@ -318,8 +316,7 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string directory = System.IO.Path.GetDirectoryName(filename);
-      string neWfilename = (directory == "" ? "" : directory + "\\") + toAddPre;
+      string neWfilename = DirectoryPrefix(filename) + toAddPre;
       neWfilename += System.IO.Path.GetFileNameWithoutExtension(filename) + toAddPost;
       neWfilename += System.IO.Path.GetExtension(filename);
 
@@ -335,12 +332,19 @@ namespace BraroTec.Peldarel.CommonImaging
 
     public static string GetNameWithoutExtension(string filename)
     {
-      string directory = System.IO.Path.GetDirectoryName(filename);
       string shortName = System.IO.Path.GetFileNameWithoutExtension(filename);
 
-      string newFilename = (directory == "" ? "" : directory + "\\") + shortName;
+      string newFilename = DirectoryPrefix(filename) + shortName;
 
       return newFilename;
+    }
+
+    // The file's folder with a backslash behind it, or "" for a name with no folder.
+    private static string DirectoryPrefix(string filename)
+    {
+      string directory = System.IO.Path.GetDirectoryName(filename);
+
+      return directory == "" ? "" : directory + "\\";
     }
   }
 }
