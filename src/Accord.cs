@@ -92,7 +92,7 @@ namespace BraroTec.Peldarel.CommonImaging {
 
         public void ClipToArea(double x1, double y1, double x2, double y2)
         {
-            double dx = (double)0;
+            double dx = 0;
 
             if (_OffsetTopLeft.x < x1) {
                 dx = x1 - _OffsetTopLeft.x;
@@ -364,8 +364,8 @@ namespace BraroTec.Peldarel.CommonImaging {
 
         public void Reset() {
             MaxHistogramValue = 1;
-            alpha = (float)0;
-            alpha2 = (float)0;
+            alpha = 0;
+            alpha2 = 0;
             beta = 1.0f;
             beta2 = 1.0f;
 
@@ -475,7 +475,7 @@ namespace BraroTec.Peldarel.CommonImaging {
         public float MaxSigma2() {
             float maxSigma2 = 0;
             for (int i = 0; i < LevelCount; i++) {
-                maxSigma2 = Math.Max(maxSigma2, (float)sigma2[i]);
+                maxSigma2 = Math.Max(maxSigma2, sigma2[i]);
             }
             return maxSigma2;
         }

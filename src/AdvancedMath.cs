@@ -160,7 +160,7 @@ namespace BraroTec.Peldarel.CommonImaging
             // always holds the highest order reached and bkm the one below it.
             for (int j = 1; j < n; j++)
             {
-                dummy = tox * (double)j;
+                dummy = tox * j;
                 dummy = dummy * bk + bkm;
                 bkm = bk;
                 bk = dummy;
@@ -256,7 +256,7 @@ namespace BraroTec.Peldarel.CommonImaging
 
         public static double BesselJ0(double x)
         {
-            double AX, FX, FY;
+            double AX, FX;
             // Below 8 a ratio of two polynomials in x^2 is used. At x = 0 it is
             // 57568490574/57568490411, very close to 1.
             if ((AX = Math.Abs(x)) < 8.0) //AX is absolute value of x. 
@@ -282,7 +282,7 @@ namespace BraroTec.Peldarel.CommonImaging
         public static double BesselJ1(double x)
         {
             double Z, XX;
-            double AX, FX, FY;
+            double AX, FX;
             if ((AX = Math.Abs(x)) < 8.0)
             {
                 double Y = x * x;

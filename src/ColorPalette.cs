@@ -179,9 +179,9 @@ namespace BraroTec.Peldarel.CommonImaging
                 // shrinks s so the scaled point sits on the edge; inside, s stays 1. For x = 2, y
                 // = 0, the first value is 1.5 > 0.75, so s = 0.5 and g = b = 0, pure red.
                 if (cos30_2PlusYDivSqrt3 > cos30Sq)
-                    s = (float)System.Math.Min((float)s, (float)(cos30Sq / cos30_2PlusYDivSqrt3));
+                    s = Math.Min(s, cos30Sq / cos30_2PlusYDivSqrt3);
                 if (cos30_2MinusYDivSqrt3 > cos30Sq)
-                    s = (float)System.Math.Min((float)s, (float)(cos30Sq / cos30_2MinusYDivSqrt3));
+                    s = Math.Min(s, cos30Sq / cos30_2MinusYDivSqrt3);
                 r = 1.0F;
                 g = 1.0F + ((s * y) / (float)1.7320508) - s * x;
                 b = 1.0F - ((s * y) / (float)1.7320508) - s * x;
@@ -191,9 +191,9 @@ namespace BraroTec.Peldarel.CommonImaging
                 sydivCos30 = y * cos30;
                 cos30_2MinusYDivCos30 = (-x * cos30Sq) + y * cos30_2;
                 if (sydivCos30 > cos30Sq)
-                    s = (float)System.Math.Min(s, (cos30Sq / sydivCos30));
+                    s = Math.Min(s, cos30Sq / sydivCos30);
                 if (cos30_2MinusYDivCos30 > cos30Sq)
-                    s = (float)System.Math.Min(s, (cos30Sq / cos30_2MinusYDivCos30));
+                    s = Math.Min(s, cos30Sq / cos30_2MinusYDivCos30);
                 r = 1.0F + s * x - ((s * y) / (float)1.7320508);
                 g = 1.0F;
                 b = 1.0F - ((s * y) / (cos30));
@@ -203,9 +203,9 @@ namespace BraroTec.Peldarel.CommonImaging
                 sydivNegCos30 = y * -cos30;
                 cos30_2MinusYDivNegCos30 = (-x * cos30Sq) - cos30_2 * y;
                 if (sydivNegCos30 > cos30Sq)
-                    s = (float)System.Math.Min(s, (cos30Sq / sydivNegCos30));
+                    s = Math.Min(s, cos30Sq / sydivNegCos30);
                 if (cos30_2MinusYDivNegCos30 > cos30Sq)
-                    s = (float)System.Math.Min(s, (cos30Sq / cos30_2MinusYDivNegCos30));
+                    s = Math.Min(s, cos30Sq / cos30_2MinusYDivNegCos30);
                 r = 1.0F + s * x + ((s * y) / (float)1.7320508);
                 g = 1.0F + ((s * y) / (cos30));
                 b = 1.0F;

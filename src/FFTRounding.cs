@@ -31,12 +31,11 @@ namespace BraroTec.Peldarel.CommonImaging
         /// <returns></returns>
         public static Size AlignSizeUp(Size size)
         {
-            int tmp = AlignUp(size.Width, 2048);
-            int tmp1 = AlignUp(size.Height, 2048);
+            int alignedWidth = AlignUp(size.Width, 2048);
+            int alignedHeight = AlignUp(size.Height, 2048);
             // Both sides take the larger aligned value, so 3000x1000 becomes 4096x4096.
-            tmp = System.Math.Max(tmp, tmp1);
-            tmp1 = tmp;
-            return new Size(tmp, tmp1);
+            int side = System.Math.Max(alignedWidth, alignedHeight);
+            return new Size(side, side);
         }
     }
 }
