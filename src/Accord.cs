@@ -303,7 +303,7 @@ namespace BraroTec.Peldarel.CommonImaging {
         public int MaxHistogramValue = 1;
 
         public HistogramDescriptor() {
-            histogram = new int[256, 4];
+            histogram = new int[BinCount, ChannelCount];
         }
 
         public HistogramDescriptor(int channels, int bins) {

@@ -183,8 +183,8 @@ namespace BraroTec.Peldarel.CommonImaging
                 if (cos30_2MinusYDivSqrt3 > cos30Sq)
                     s = Math.Min(s, cos30Sq / cos30_2MinusYDivSqrt3);
                 r = 1.0F;
-                g = 1.0F + ((s * y) / (float)1.7320508) - s * x;
-                b = 1.0F - ((s * y) / (float)1.7320508) - s * x;
+                g = 1.0F + ((s * y) / (float)Sqrt3) - s * x;
+                b = 1.0F - ((s * y) / (float)Sqrt3) - s * x;
             }
             else if (u > v)
             {  /* region 2 */
@@ -194,7 +194,7 @@ namespace BraroTec.Peldarel.CommonImaging
                     s = Math.Min(s, cos30Sq / sydivCos30);
                 if (cos30_2MinusYDivCos30 > cos30Sq)
                     s = Math.Min(s, cos30Sq / cos30_2MinusYDivCos30);
-                r = 1.0F + s * x - ((s * y) / (float)1.7320508);
+                r = 1.0F + s * x - ((s * y) / (float)Sqrt3);
                 g = 1.0F;
                 b = 1.0F - ((s * y) / (cos30));
             }
@@ -206,7 +206,7 @@ namespace BraroTec.Peldarel.CommonImaging
                     s = Math.Min(s, cos30Sq / sydivNegCos30);
                 if (cos30_2MinusYDivNegCos30 > cos30Sq)
                     s = Math.Min(s, cos30Sq / cos30_2MinusYDivNegCos30);
-                r = 1.0F + s * x + ((s * y) / (float)1.7320508);
+                r = 1.0F + s * x + ((s * y) / (float)Sqrt3);
                 g = 1.0F + ((s * y) / (cos30));
                 b = 1.0F;
             }
