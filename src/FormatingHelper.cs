@@ -16,63 +16,63 @@ namespace BraroTec.Peldarel.CommonImaging
       var All = DigitCount.ToString();
       double d = dist;
 
-      var sign = Math.Abs(dist);
+      var magnitude = Math.Abs(dist);
 
-      if (sign < 1e-09)
+      if (magnitude < 1e-09)
       {
         d = dist / 1e-12;
         return string.Format("{0:F" + Left + "} pm", d);
       }
 
-      if (sign < 1e-08)
+      if (magnitude < 1e-08)
       {
         d = dist / 1e-09;
         return string.Format("{0:F" + All + "} nm", d);
       }
 
-      if (sign < 1e-07)
+      if (magnitude < 1e-07)
       {
         d = dist / 1e-09;
         return string.Format("{0:F" + LeftL + "} nm", d);
       }
 
-      if (sign < 1e-06)
+      if (magnitude < 1e-06)
       {
         d = dist / 1e-09;
         return string.Format("{0:F" + Left + "} nm", d);
       }
 
-      if (sign < 1e-05)
+      if (magnitude < 1e-05)
       {
         d = dist / 1e-06;
         return string.Format("{0:F" + All + "} um", d);
       }
 
-      if (sign < 1e-04)
+      if (magnitude < 1e-04)
       {
         d = dist / 1e-06;
         return string.Format("{0:F" + LeftL + "} um", d);
       }
 
-      if (sign < 1e-03)
+      if (magnitude < 1e-03)
       {
         d = dist / 1e-06;
         return string.Format("{0:F" + Left + "} um", d);
       }
 
-      if (sign < 1e-02)
+      if (magnitude < 1e-02)
       {
         d = dist / 1e-3;
         return string.Format("{0:F" + All + "} mm", d);
       }
 
-      if (sign < 1e-01)
+      if (magnitude < 1e-01)
       {
         d = dist / 1e-3;
         return string.Format("{0:F" + LeftL + "} mm", d);
       }
 
-      if (sign < 1e-00)
+      if (magnitude < 1e-00)
       {
         d = dist / 1e-2;
         return string.Format("{0:F" + LeftL + "} cm", d);
@@ -142,75 +142,75 @@ namespace BraroTec.Peldarel.CommonImaging
       var All = DigitCount.ToString();
       double d = time;
 
-      var sign = Math.Abs(time);
+      var magnitude = Math.Abs(time);
 
-      if (sign < 1e-09)
+      if (magnitude < 1e-09)
       {
         d = time / 1e-12;
         return string.Format("{0:F" + Left + "}ps", d);
       }
 
-      if (sign < 1e-08)
+      if (magnitude < 1e-08)
       {
         d = time / 1e-9;
         return string.Format("{0:F" + All + "}ns", d);
       }
 
-      if (sign < 1e-07)
+      if (magnitude < 1e-07)
       {
         d = time / 1e-9;
         return string.Format("{0:F" + LeftL + "}ns", d);
       }
 
-      if (sign < 1e-06)
+      if (magnitude < 1e-06)
       {
         d = time / 1e-9;
         return string.Format("{0:F" + Left + "}ns", d);
       }
 
-      if (sign < 1e-05)
+      if (magnitude < 1e-05)
       {
         d = time / 1e-06;
         return string.Format("{0:F" + All + "}us", d);
       }
 
-      if (sign < 1e-04)
+      if (magnitude < 1e-04)
       {
         d = time / 1e-06;
         return string.Format("{0:F" + LeftL + "}us", d);
       }
 
-      if (sign < 1e-03)
+      if (magnitude < 1e-03)
       {
         d = time / 1e-06;
         return string.Format("{0:F" + Left + "}us", d);
       }
 
-      if (sign < 1e-02)
+      if (magnitude < 1e-02)
       {
         d = time / 1e-3;
         return string.Format("{0:F" + All + "}ms", d);
       }
 
-      if (sign < 1e-01)
+      if (magnitude < 1e-01)
       {
         d = time / 1e-3;
         return string.Format("{0:F" + LeftL + "}ms", d);
       }
 
-      if (sign < 1e-00)
+      if (magnitude < 1e-00)
       {
         d = time / 1e-3;
         return string.Format("{0:F" + Left + "}ms", d);
       }
 
-      if (sign < 1e+01)
+      if (magnitude < 1e+01)
       {
         d = time;
         return string.Format("{0:F" + All + "}s", d);
       }
 
-      if (sign < 60)
+      if (magnitude < 60)
       {
         d = time;
         return string.Format("{0:F" + LeftL + "}s", d);
@@ -286,11 +286,11 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = DirectoryPrefix(filename) + System.IO.Path.GetFileNameWithoutExtension(filename);
+      string newFilename = DirectoryPrefix(filename) + System.IO.Path.GetFileNameWithoutExtension(filename);
 
-      neWfilename = neWfilename + toAdd + System.IO.Path.GetExtension(filename);
+      newFilename = newFilename + toAdd + System.IO.Path.GetExtension(filename);
 
-      return neWfilename;
+      return newFilename;
     }
 
     public static string Add2PreFileName(string filename, string toAdd)
@@ -300,13 +300,13 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = DirectoryPrefix(filename) + toAdd;
+      string newFilename = DirectoryPrefix(filename) + toAdd;
 
-      neWfilename = neWfilename + System.IO.Path.GetFileNameWithoutExtension(filename);
+      newFilename = newFilename + System.IO.Path.GetFileNameWithoutExtension(filename);
 
-      neWfilename = neWfilename + System.IO.Path.GetExtension(filename);
+      newFilename = newFilename + System.IO.Path.GetExtension(filename);
 
-      return neWfilename;
+      return newFilename;
     }
 
     public static string Add2PreAndPostFileName(string filename, string toAddPre, string toAddPost)
@@ -316,11 +316,11 @@ namespace BraroTec.Peldarel.CommonImaging
         return "";
       }
 
-      string neWfilename = DirectoryPrefix(filename) + toAddPre;
-      neWfilename += System.IO.Path.GetFileNameWithoutExtension(filename) + toAddPost;
-      neWfilename += System.IO.Path.GetExtension(filename);
+      string newFilename = DirectoryPrefix(filename) + toAddPre;
+      newFilename += System.IO.Path.GetFileNameWithoutExtension(filename) + toAddPost;
+      newFilename += System.IO.Path.GetExtension(filename);
 
-      return neWfilename;
+      return newFilename;
     }
 
     public static string ChangeFileNameExtension(string filename, string extension)
