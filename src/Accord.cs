@@ -92,21 +92,21 @@ namespace BraroTec.Peldarel.CommonImaging {
 
         public void ClipToArea(double x1, double y1, double x2, double y2)
         {
-            double dx = 0;
+            double delta = 0;
 
             if (_OffsetTopLeft.x < x1) {
-                dx = x1 - _OffsetTopLeft.x;
+                delta = x1 - _OffsetTopLeft.x;
                 _OffsetTopLeft.x = x1;
-                _Size.x -= dx;
+                _Size.x -= delta;
             }
             if (_OffsetTopLeft.x + _Size.x > x2) {
                 _Size.x = x2 - _OffsetTopLeft.x;
             }
 
             if (_OffsetTopLeft.y < y1) {
-                dx = y1 - _OffsetTopLeft.y;
+                delta = y1 - _OffsetTopLeft.y;
                 _OffsetTopLeft.y = y1;
-                _Size.y -= dx;
+                _Size.y -= delta;
             }
             if (_OffsetTopLeft.y + _Size.y > y2) {
                 _Size.y = y2 - _OffsetTopLeft.y;

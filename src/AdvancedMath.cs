@@ -155,15 +155,15 @@ namespace BraroTec.Peldarel.CommonImaging
             double tox = 2.0 / x;
             double bkm = BesselK0(x);
             double bk = BesselK1(x);
-            double dummy = 0;
+            double next = 0;
             // For n = 3: j = 1 gives K2 = K0 + (2/x)K1, and j = 2 gives K3 = K1 + (4/x)K2. bk
             // always holds the highest order reached and bkm the one below it.
             for (int j = 1; j < n; j++)
             {
-                dummy = tox * j;
-                dummy = dummy * bk + bkm;
+                next = tox * j;
+                next = next * bk + bkm;
                 bkm = bk;
-                bk = dummy;
+                bk = next;
             }
             return (bk);
         }

@@ -26,14 +26,14 @@ namespace BraroTec.Peldarel.CommonImaging
                 (FileStream fileStream) =>
                 {
                     ArtRawHeader result = new ArtRawHeader();
-                    byte* tmp = (byte*)&result;
+                    byte* headerByte = (byte*)&result;
 
                     // Bytes are stored in file order, so the struct's memory layout must match the
                     // file byte for byte. A read past the end of the file returns -1, which the
                     // unchecked cast stores as 0xFF.
                     for (var i = 0; i < HeaderSize; ++i)
                     {
-                        *(tmp++) = unchecked((byte)fileStream.ReadByte());
+                        *(headerByte++) = unchecked((byte)fileStream.ReadByte());
                     }
 
                     fileStream.Close();

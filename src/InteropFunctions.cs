@@ -41,29 +41,29 @@ namespace BraroTec.Peldarel.CommonImaging
         }
 
         // Read the default language and code page.
-        short* subblock = null; // Value is a WORD
-        uint pDataLength = 0;
+        short* translation = null; // Value is a WORD
+        uint dataLength = 0;
 
         if (!VerQueryValue(
-                buffer, // The version-information resource re- turned by GetFileVersionInfo.
+                buffer, // The version-information resource returned by GetFileVersionInfo.
                 @"\VarFileInfo\Translation", // Address of buffer for version resource subblock.
-                out subblock, // Value is a WORD
-                out pDataLength)) // Size of the returned data
+                out translation, // Value is a WORD
+                out dataLength)) // Size of the returned data
         {
           Console.WriteLine("Failed to query version information.");
           return "";
         }
 
         // Retrieve the product version for the language and code page read above.
-        string codePageStr = @"\StringFileInfo\" + subblock->ToString("X4") + (subblock + 1)->ToString("X4") + @"\ProductVersion";
+        string productVersionSubBlock = @"\StringFileInfo\" + translation->ToString("X4") + (translation + 1)->ToString("X4") + @"\ProductVersion";
 
         IntPtr versionText;   // Value is a string in buffer
 
         if (!VerQueryValue(
-                buffer, // The version-information resource re- turned by GetFileVersionInfo.
-                codePageStr, // FileDescription, ProductVersion, LegalCopyright etc. // E.g., "\StringFileInfo\040904e4\FileDescription" - American English and Windows MultiLingual character set.
+                buffer, // The version-information resource returned by GetFileVersionInfo.
+                productVersionSubBlock, // FileDescription, ProductVersion, LegalCopyright etc. // E.g., "\StringFileInfo\040904e4\FileDescription" - American English and Windows MultiLingual character set.
                 out versionText, // Value is a string
-                out pDataLength)) // Size of the returned data
+                out dataLength)) // Size of the returned data
         {
           Console.WriteLine("Failed to query version information.");
           return "";

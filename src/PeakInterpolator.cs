@@ -235,7 +235,7 @@ namespace BraroTec.Peldarel.CommonImaging
           }
         }
 
-        return intInterpolate();
+        return interpolateFromSums();
       }
       catch (Exception e)
       {
@@ -245,36 +245,36 @@ namespace BraroTec.Peldarel.CommonImaging
       return new PointF(0, 0);
     }
 
-    private PointF intInterpolate()
+    private PointF interpolateFromSums()
     {
-      double[,] ratio = new double[4, 4];
+      double[,] normalMatrix = new double[4, 4];
       double[,] F = new double[4, 1];
 
-      ratio[0, 0] = m_s1;
-      ratio[1, 0] = m_sx;
-      ratio[2, 0] = m_sy;
-      ratio[3, 0] = m_sx2py2;
+      normalMatrix[0, 0] = m_s1;
+      normalMatrix[1, 0] = m_sx;
+      normalMatrix[2, 0] = m_sy;
+      normalMatrix[3, 0] = m_sx2py2;
       F[0, 0] = m_sz;
 
-      ratio[0, 1] = m_sx;
-      ratio[1, 1] = m_sx2;
-      ratio[2, 1] = m_sxy;
-      ratio[3, 1] = m_sx3pxy2;
+      normalMatrix[0, 1] = m_sx;
+      normalMatrix[1, 1] = m_sx2;
+      normalMatrix[2, 1] = m_sxy;
+      normalMatrix[3, 1] = m_sx3pxy2;
       F[1, 0] = m_sxz;
 
-      ratio[0, 2] = m_sy;
-      ratio[1, 2] = m_sxy;
-      ratio[2, 2] = m_sy2;
-      ratio[3, 2] = m_sx2ypy3;
+      normalMatrix[0, 2] = m_sy;
+      normalMatrix[1, 2] = m_sxy;
+      normalMatrix[2, 2] = m_sy2;
+      normalMatrix[3, 2] = m_sx2ypy3;
       F[2, 0] = m_syz;
 
-      ratio[0, 3] = m_sx2py2;
-      ratio[1, 3] = m_sx3pxy2;
-      ratio[2, 3] = m_sx2ypy3;
-      ratio[3, 3] = m_sx2py22;
+      normalMatrix[0, 3] = m_sx2py2;
+      normalMatrix[1, 3] = m_sx3pxy2;
+      normalMatrix[2, 3] = m_sx2ypy3;
+      normalMatrix[3, 3] = m_sx2py22;
       F[3, 0] = m_sx2py2z;
 
-      gaussj(ref ratio, ref F);
+      gaussj(ref normalMatrix, ref F);
 
       if (Math.Abs(F[3, 0]) > 1e-12)
       {

@@ -27,17 +27,17 @@ namespace BraroTec.Peldarel.CommonImaging
       this.depth = 1;
     }
 
-    public ProcessDescriptor(ProcessDescriptor var)
+    public ProcessDescriptor(ProcessDescriptor orig)
     {
-      this.type = var.type;
-      this.variablePitch = var.variablePitch;
-      this.width = var.width;
-      this.height = var.height;
-      this.minValue = var.minValue;
-      this.maxValue = var.maxValue;
-      this.depth = var.depth;
-      this.scaleToByte = var.scaleToByte;
-      this.variableByteSize = var.variableByteSize;
+      this.type = orig.type;
+      this.variablePitch = orig.variablePitch;
+      this.width = orig.width;
+      this.height = orig.height;
+      this.minValue = orig.minValue;
+      this.maxValue = orig.maxValue;
+      this.depth = orig.depth;
+      this.scaleToByte = orig.scaleToByte;
+      this.variableByteSize = orig.variableByteSize;
     }
   }
 }
