@@ -257,8 +257,7 @@ namespace BraroTec.Peldarel.CommonImaging
 
     public static void InitSaveToFile()
     {
-      var now = DateTime.Now;
-      _LogFileName = string.Format("{0}{1}-{2:D2}-{3:D2}-{4:D2}-{5:D2}-{6:D2}.txt", ArtGlobalConfiguration.RuntimeRootDirectory + "\\Logs\\Debug_", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
+      _LogFileName = ArtGlobalConfiguration.RuntimeRootDirectory + "\\Logs\\Debug_" + FormatingHelper.GetCurrentDateTimeFileString() + ".txt";
       InitSaveToFile(_LogFileName);
     }
 
